@@ -446,7 +446,7 @@ namespace FensaTec
             m_AllReader = new List<string>();
             List<string> result = new List<string>();
 
-            PKCSLibMod = LoadLibrary(@"Vina-CAv2.dll");
+            PKCSLibMod = LoadLibrary(PKCS11Lib_v2.pkcs11lib);
             if (PKCSLibMod == 0)
             {
                 return result;

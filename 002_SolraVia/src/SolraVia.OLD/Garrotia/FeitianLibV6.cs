@@ -570,7 +570,7 @@ namespace FensaTec
             List<string> m_szTokenSNList = new List<string>();
 
             //Load library
-            PKCSLibMod = LoadLibrary("Garrotia-CAv6.dll");
+            PKCSLibMod = LoadLibrary(PKCS11Lib_v6.pkcs11lib);
             if (PKCSLibMod == 0)
             {
                 return m_szTokenSNList;

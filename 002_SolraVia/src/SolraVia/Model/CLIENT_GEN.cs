@@ -45,6 +45,10 @@ namespace SolraVia.Model
         /// Địa chỉ Email nhận OTP
         /// </summary>
         public string CG_EMAIL_SEND_OTP { get; set; }
+        /// <summary>
+        /// Token phiên làm việc
+        /// </summary>
+        public string token { get; set; }
 
     }
 }

@@ -59,4 +59,25 @@ namespace SolraVia.Model
             }
         }
     }
+
+    public class TextAndImageCell : DataGridViewTextBoxCell
+    {
+        protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex,
+            DataGridViewElementStates cellState, object value, object formattedValue, string errorText,
+            DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+        {
+            // Vẽ nền và chữ (chữ nằm sau phần lề trái mà cột dành cho hình)
+            base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue,
+                errorText, cellStyle, advancedBorderStyle, paintParts);
+
+            TextAndImageColumn column = this.OwningColumn as TextAndImageColumn;
+            if (column != null && column.Image != null)
+            {
+                System.Drawing.Drawing2D.GraphicsContainer container = graphics.BeginContainer();
+                graphics.SetClip(cellBounds);
+                graphics.DrawImageUnscaled(column.Image, cellBounds.Location);
+                graphics.EndContainer(container);
+            }
+        }
+    }
 }

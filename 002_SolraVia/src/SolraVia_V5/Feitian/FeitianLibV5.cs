@@ -573,7 +573,7 @@ namespace FensaTec
             m_AllReader = new List<string>();
             List<string> ReturnReaderValue = new List<string>();
            
-            if ((PKCSLibMod = LoadLibrary("Garrotia-CAv5.dll")) == 0)
+            if ((PKCSLibMod = LoadLibrary(PKCS11Lib_v5.pkcs11lib)) == 0)
             {
                 return ReturnReaderValue;
             }

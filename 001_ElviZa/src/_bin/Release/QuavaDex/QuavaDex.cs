@@ -211,7 +211,7 @@ namespace ElviZa
             }
             return result;
         }
-        public string CreateClientGenData(ClientGen cg)
+        public string CreateClientGenData(SolraVia.Model.CLIENT_GEN cg)
         {
             if (!sec_pass.IsEqualTo((SecureString)compareGuideID))
             {

@@ -9,6 +9,9 @@ namespace FensaTec
     {
         // The name of the native DLL to call
         public const string pkcs11lib = "Vina-CAv6.dll";
+        public const uint CKR_OK = 0;
+        public const uint CKF_RW_SESSION = 2;
+        public const uint CKF_SERIAL_SESSION = 4;
         //--------v6------
         [DllImport("Vina-CAv6.dll", EntryPoint = "C_Initialize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_Initialize(IntPtr pInitArgs);

@@ -48,6 +48,67 @@ namespace CERTENROLLLib {
         bool Existing { [DispId(0x6002002d)] get; [param: In] [DispId(0x6002002d)] set; }
     }
 
+    [ComImport, Guid("728AB303-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CX500DistinguishedName : IX500DistinguishedName {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB341-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface IX509CertificateRequest {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB346-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface IX509Enrollment {
+        [DispId(0x60020000)]
+        void Initialize([In] X509CertificateEnrollmentContext Context);
+        [DispId(0x60020002)]
+        void InitializeFromRequest([In, MarshalAs(UnmanagedType.Interface)] IX509CertificateRequest pRequest);
+        [return: MarshalAs(UnmanagedType.BStr)]
+        [DispId(0x60020003)]
+        string CreateRequest([In] EncodingType Encoding = EncodingType.XCN_CRYPT_STRING_BASE64);
+        [DispId(0x60020005)]
+        void InstallResponse([In] InstallResponseRestrictionFlags Restrictions, [MarshalAs(UnmanagedType.BStr), In] string strResponse, [In] EncodingType Encoding, [MarshalAs(UnmanagedType.BStr), In] string strPassword);
+    }
+
+    [ComImport, Guid("728AB350-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CX509Enrollment : IX509Enrollment2 {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB307-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface ICspInformation {
+        [DispId(0x60020000)]
+        void InitializeFromName([MarshalAs(UnmanagedType.BStr), In] string strName);
+    }
+
+    [ComImport, Guid("728AB307-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CCspInformation : ICspInformation {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB308-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface ICspInformations {
+        [DispId(2)]
+        void Add([In, MarshalAs(UnmanagedType.Interface)] CCspInformation pVal);
+    }
+
+    [ComImport, Guid("728AB308-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CCspInformations : ICspInformations {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB300-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CObjectId {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB301-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CObjectIds {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB30F-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CX509ExtensionKeyUsage {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual), Guid("728AB310-217D-11DA-B2A4-000E7BBB2B09")]
+    public interface CX509ExtensionEnhancedKeyUsage {
+    }
+
     public enum EncodingType
     {
         XCN_CRYPT_STRING_BASE64HEADER = 0,

@@ -6,6 +6,9 @@ namespace FensaTec
     public class PKCS11Lib_v4
     {
         public const string pkcs11lib = "Garrotia-CAv4.dll";
+        public const uint CKR_OK = 0;
+        public const uint CKF_RW_SESSION = 2;
+        public const uint CKF_SERIAL_SESSION = 4;
 
         [DllImport(pkcs11lib, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_Initialize(IntPtr pInitArgs);
