@@ -78,7 +78,7 @@ namespace ElviZa
         {
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://tms2.tokenservice.example:3003/customers/getstatustmsnew?tokenid=" + serialnumber);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["TmsUrl"] + "customers/getstatustmsnew?tokenid=" + serialnumber);
                 request.KeepAlive = true;
                 request.Method = "GET";
 
