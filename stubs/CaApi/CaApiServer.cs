@@ -77,10 +77,13 @@ namespace CaApi
                     });
                 case "/api/AddLogGenCertError":
                     Errors.Add(request);
+                    Console.WriteLine("kept error of request " + field("request_id") + ": " + field("fulldata") + " (" + Errors.Count + " kept)");
                     return "1";
                 case "/api/deleteerror":
-                    return Errors.RemoveAll(e => Convert.ToString(e["request_id"]) == field("request_id")
-                        && (!e.ContainsKey("uniqueid") || Convert.ToString(e["uniqueid"]) == field("uniqueid"))).ToString();
+                    int removed = Errors.RemoveAll(e => Convert.ToString(e["request_id"]) == field("request_id")
+                        && (!e.ContainsKey("uniqueid") || Convert.ToString(e["uniqueid"]) == field("uniqueid")));
+                    Console.WriteLine("deleted " + removed + " error(s) of request " + field("request_id") + " (" + Errors.Count + " kept)");
+                    return removed.ToString();
                 case "/sign/RenderCertification":
                     cert = Find(c => Same(c.serialnumber, field("serialnumber")) && Same(c.taxcode_idnum, field("taxcode_idnum")) && Same(c.email, field("email")));
                     return cert == null ? "" : cert.pem;
