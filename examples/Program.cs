@@ -17,7 +17,7 @@ static class Example
         }
         catch (Exception e)
         {
-            Console.WriteLine(e.GetType().Name + ": " + e.Message);
+            Console.WriteLine(e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
         }
     }
 
