@@ -39,13 +39,18 @@ namespace SolraVia.Tests
             var cert = new Certificate(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "certificate.pem")));
 
             Assert.Equal("CÔNG TY TNHH ABC", cert.subject);
-            Assert.Equal("VN", cert.country.Trim());
+            Assert.Equal("VN", cert.country);
             Assert.Equal("Hà Nội", cert.province);
             Assert.Equal(new DateTime(2026, 12, 10, 13, 57, 32, DateTimeKind.Utc).ToLocalTime().ToString(), cert.start);
             Assert.Equal(new DateTime(2036, 12, 7, 13, 57, 32, DateTimeKind.Utc).ToLocalTime().ToString(), cert.end);
             Assert.Equal("540101ab12cd34ef", cert.serialNumber);
             Assert.Equal("sha256RSA", cert.signatureAlgorithm);
             Assert.Throws<ArgumentNullException>(() => new Certificate("không phải chứng thư"));
+
+            // the common name first in the subject, as most certificates have it
+            cert = new Certificate(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "certificate-cn-first.pem")));
+            Assert.Equal("NGUYỄN VĂN AN", cert.subject);
+            Assert.Equal("Đà Nẵng", cert.province);
         }
 
         [Fact]
@@ -136,27 +141,33 @@ namespace SolraVia.Tests
             Assert.Equal("2026-12-10 01:00:00.000", File.ReadAllText(Environment.GetEnvironmentVariable("SYSTEMTIME_FILE")).Trim());
         }
 
-        [Fact]
-        public void ConvertLocalToUTCwithTimeZone_GivesTheTimeInSEAsia()
+        static T InZone<T>(string zone, Func<T> call)
         {
-            string zone = Environment.GetEnvironmentVariable("TZ");
+            string localZone = Environment.GetEnvironmentVariable("TZ");
             try
             {
-                Environment.SetEnvironmentVariable("TZ", "UTC");
+                Environment.SetEnvironmentVariable("TZ", zone);
                 TimeZoneInfo.ClearCachedData();
-                Assert.Equal(new DateTime(2026, 12, 10, 8, 30, 0), Util.ConvertLocalToUTCwithTimeZone(new DateTime(2026, 12, 10, 1, 30, 0)));
+                return call();
             }
             finally
             {
-                Environment.SetEnvironmentVariable("TZ", zone);
+                Environment.SetEnvironmentVariable("TZ", localZone);
                 TimeZoneInfo.ClearCachedData();
             }
         }
 
         [Fact]
-        public void UTCToGMT7_OnAPcInSEAsia()
+        public void ConvertLocalToUTCwithTimeZone_GivesTheTimeInSEAsia()
+        {
+            Assert.Equal(new DateTime(2026, 12, 10, 8, 30, 0), InZone("UTC", () => Util.ConvertLocalToUTCwithTimeZone(new DateTime(2026, 12, 10, 1, 30, 0))));
+        }
+
+        [Fact]
+        public void UTCToGMT7_OnAPcInSEAsia_AndInAnotherZone()
         {
             Assert.Equal(new DateTime(2026, 12, 10, 8, 30, 0), new TimeUtil().UTCToGMT7(new DateTime(2026, 12, 10, 1, 30, 0, DateTimeKind.Utc)));
+            Assert.Equal(new DateTime(2026, 12, 10, 8, 30, 0), InZone("Asia/Tokyo", () => new TimeUtil().UTCToGMT7(new DateTime(2026, 12, 10, 1, 30, 0, DateTimeKind.Utc))));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using FensaTec;
 using Xunit;
@@ -52,8 +53,15 @@ namespace SolraVia.Tests
             Assert.Equal(3, ((List<string>)lib.m_AllReader).Count);
             Assert.True(lib.Logout());
 
+            // more than five readers, a token whose info can't be read, and an empty reader last
+            Readers(dll, "SN0001", "!SN0002", "SN0003", "SN0004", "SN0005", "SN0006", "");
+            Assert.Equal(new[] { "SN0001", "SN0003", "SN0004", "SN0005", "SN0006" }, lib.GetAllReader());
+            Assert.Equal(7, ((List<string>)lib.m_AllReader).Count);
+            Assert.True(lib.Logout());
+
             Readers(dll);
             Assert.Empty(lib.GetAllReader());
+            Assert.False(lib.Logout());
         }
 
         public static IEnumerable<object[]> Libraries() => Versions().Select(v => new[] { v[1] });
@@ -85,6 +93,22 @@ namespace SolraVia.Tests
             Application.Run(form);
 
             Assert.Equal(new[] { "V2TOKEN1", "V2TOKEN2", "V5TOKEN1", "V6TOKEN1" }, shown);
+        }
+
+        [Fact]
+        public void WaitFormFunc_ClosesAWaitFormThatIsStillOpening()
+        {
+            var parent = new Form();
+            var waitForm = new WaitFormFunc();
+
+            waitForm.Show(parent);
+            waitForm.Close(parent);
+            Thread.Sleep(1000);
+
+            List<WaitForm> open = Application.OpenForms.OfType<WaitForm>().ToList();
+            open.ForEach(form => form.BeginInvoke(new Action(form.Close)));
+            Assert.Empty(open);
+            Assert.True(parent.Enabled);
         }
     }
 }

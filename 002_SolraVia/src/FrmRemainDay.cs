@@ -35,14 +35,14 @@ namespace SolraVia
                 var certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(System.Text.Encoding.UTF8.GetBytes(base64Cert));
                 if (certificate != null)
                 {
-                    var Subjects = certificate.SubjectName.Name.Split(',').ToList();
+                    var Subjects = certificate.SubjectName.Name.Split(',').Select(s => s.Trim()).ToList();
 
                     for (int i = 0; i < Subjects.Count; i++)
                     {
                         switch (Subjects[i].Contains("CN="))
                         {
                             case true:
-                                this.subject = Subjects[i].Replace(" CN=", "");
+                                this.subject = Subjects[i].Replace("CN=", "");
                                 break;
                             default:
                                 break;
@@ -58,7 +58,7 @@ namespace SolraVia
                         switch (Subjects[i].Contains("S="))
                         {
                             case true:
-                                this.province = Subjects[i].Replace(" S=", "");
+                                this.province = Subjects[i].Replace("S=", "");
                                 break;
                             default:
                                 break;
@@ -66,7 +66,7 @@ namespace SolraVia
                         switch (Subjects[i].Contains("OID.0.9.2342.19200300.100.1.1="))
                         {
                             case true:
-                                this.uid = Subjects[i].Replace(" OID.0.9.2342.19200300.100.1.1=", "");
+                                this.uid = Subjects[i].Replace("OID.0.9.2342.19200300.100.1.1=", "");
                                 break;
                             default:
                                 break;

@@ -461,10 +461,12 @@ namespace FensaTec
             // Get Slot ID Device
             try
             {
-                m_slotList = new int[5];
-                IntPtr tmpSlotID = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(m_slotList, 0);
+                m_slotList = new int[TokenCnt];
+                GCHandle hSlotID = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
+                IntPtr tmpSlotID = hSlotID.AddrOfPinnedObject();
 
                 rv = PKCS11Lib_v2.C_GetSlotList(false, tmpSlotID, ref TokenCnt);
+                hSlotID.Free();
                 if (rv != CKR_OK)
                 {
                     return result;
@@ -493,6 +495,7 @@ namespace FensaTec
                             PKCS11Lib_v2.C_CloseSession(hconnect);
                             PKCS11Lib_v2.C_CloseAllSessions((uint)m_slotList[i]);
                             Marshal.FreeHGlobal(TokenInfoPtr);
+                            continue;
                         }
 
                         var tokenInfo = (PKCS11Lib_v2.CK_TOKEN_INFO)Marshal.PtrToStructure(TokenInfoPtr, typeof(PKCS11Lib_v2.CK_TOKEN_INFO));
@@ -532,7 +535,7 @@ namespace FensaTec
         public bool Logout()
         {
             PKCS11Lib_v2.C_CloseSession(m_hSession);
-            PKCS11Lib_v2.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
+            rv = PKCS11Lib_v2.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
             if (rv != CKR_OK)
             {
                 return false;

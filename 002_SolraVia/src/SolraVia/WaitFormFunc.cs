@@ -7,6 +7,7 @@ namespace SolraVia
     {
         WaitForm wait;
         Thread loadthread;
+        ManualResetEvent shown = new ManualResetEvent(false);
 
         public void Show()
         {
@@ -23,11 +24,14 @@ namespace SolraVia
 
         public void Close(Form parent)
         {
+            if (loadthread != null)
+                shown.WaitOne();
             if (wait != null)
             {
                 wait.BeginInvoke(new ThreadStart(wait.CloseWaitForm));
                 wait = null;
                 loadthread = null;
+                shown.Reset();
             }
 
             parent.Enabled = true;
@@ -36,6 +40,7 @@ namespace SolraVia
         void LoadingProcess()
         {
             wait = new WaitForm();
+            wait.Shown += (s, e) => shown.Set();
             wait.ShowDialog();
         }
 
@@ -43,6 +48,7 @@ namespace SolraVia
         {
             Form ParentForm = parent as Form;
             wait = new WaitForm(ParentForm);
+            wait.Shown += (s, e) => shown.Set();
             wait.ShowDialog();
         }
     }

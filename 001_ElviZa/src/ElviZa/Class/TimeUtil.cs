@@ -12,11 +12,11 @@ namespace ElviZa.Class
             foreach (var timeZoneInfo in TimeZoneInfo.GetSystemTimeZones())
                 Console.WriteLine(timeZoneInfo.Id);
             result = DateTime.Now;
-            string szTimeZone = TimeZone.CurrentTimeZone.StandardName;
-            TimeSpan ts = TimeZoneInfo.FindSystemTimeZoneById(szTimeZone).BaseUtcOffset;
+            string szTimeZone = TimeZoneInfo.Local.Id;
+            TimeSpan ts = TimeZoneInfo.FindSystemTimeZoneById("SE Asia Standard Time").BaseUtcOffset;
             if (szTimeZone != "SE Asia Standard Time")
             {
-                result = utcTime.Add(ts).ToLocalTime();
+                result = utcTime.Add(ts);
             }
             else
             {

@@ -664,9 +664,11 @@ namespace FensaTec
             }
             try
             {
-                m_slotList = new int[5] ;
-                IntPtr pListSlot = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(m_slotList, 0);
+                m_slotList = new int[pulCount] ;
+                GCHandle hListSlot = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
+                IntPtr pListSlot = hListSlot.AddrOfPinnedObject();
                 rv = PKCS11Lib_v4.C_GetSlotList(false, pListSlot, ref pulCount);
+                hListSlot.Free();
                 if (rv != PKCS11Lib_v4.CKR_OK) 
                 {
                     return lstListSerialReader;
@@ -692,6 +694,7 @@ namespace FensaTec
                             PKCS11Lib_v4.C_CloseAllSessions((uint)m_slotList[i]);
                             // Free tokenData
                             Marshal.FreeHGlobal(tokenInfo); 
+                            continue;
                         }
                         PKCS11Lib_v4.CK_TOKEN_INFO u = (PKCS11Lib_v4.CK_TOKEN_INFO)System.Runtime.InteropServices.Marshal.PtrToStructure(tokenInfo,typeof(PKCS11Lib_v4.CK_TOKEN_INFO));
                         string s1 = "";
@@ -729,7 +732,7 @@ namespace FensaTec
         public bool Logout()
         {
             PKCS11Lib_v4.C_CloseSession(this.m_hSession);
-            PKCS11Lib_v4.C_CloseAllSessions((uint)this.m_slotList[this.m_currentSlotID]);
+            rv = PKCS11Lib_v4.C_CloseAllSessions((uint)this.m_slotList[this.m_currentSlotID]);
             if (rv != CKR_OK)
             {
                 return false;

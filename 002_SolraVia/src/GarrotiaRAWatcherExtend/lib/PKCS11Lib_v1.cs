@@ -90,6 +90,7 @@ namespace FensaTec
             byte day;
         }
 
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct CK_INFO
         {
             CK_VERSION cryptokiVersion;
@@ -296,7 +297,7 @@ namespace FensaTec
             public string manufacturerID;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
             public string model;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
             public string serialNumber;
             public uint flags;
             public uint ulMaxSessionCount;

@@ -473,9 +473,11 @@ namespace FensaTec
       try
       {
         //Get slot list
-        m_slotList = new int[5];
-        IntPtr pSlotList = Marshal.UnsafeAddrOfPinnedArrayElement(m_slotList, 0);
+        m_slotList = new int[pulCount2];
+        GCHandle hSlotList = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
+        IntPtr pSlotList = hSlotList.AddrOfPinnedObject();
         rv = PKCS11Lib_v3.C_GetSlotList(FALSE, pSlotList, ref pulCount2);
+        hSlotList.Free();
 
         if (rv != CKR_OK)
           return ReaderArray;
@@ -555,7 +557,7 @@ namespace FensaTec
     {
       //Logout
       PKCS11Lib_v3.C_CloseSession(m_hSession);
-      PKCS11Lib_v3.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
+      rv = PKCS11Lib_v3.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
 
       if (rv != CKR_OK)
         return FALSE;

@@ -590,13 +590,15 @@ namespace FensaTec
             try
             {
                 //Get all readers info
-                m_slotList = new int[5];
+                m_slotList = new int[iReaderCount];
 
                 //Get slot list
-                IntPtr handle = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(m_slotList, 0);
+                GCHandle hSlotList = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
+                IntPtr handle = hSlotList.AddrOfPinnedObject();
 
 
                 rv = PKCS11Lib_v6.C_GetSlotList(FALSE, handle, ref iReaderCount);
+                hSlotList.Free();
                 if (rv != PKCS11Lib_v6.CKR_OK)
                 {
                     return m_szTokenSNList;
@@ -674,7 +676,7 @@ namespace FensaTec
         public bool Logout()
         {
             PKCS11Lib_v6.C_CloseSession(m_hSession);
-            PKCS11Lib_v6.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
+            rv = PKCS11Lib_v6.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
             
             if (rv != PKCS11Lib_v6.CKR_OK)
             {

@@ -587,10 +587,12 @@ namespace FensaTec
 
             try
             {
-                m_slotList = new int[5];
-                IntPtr pSlotList = Marshal.UnsafeAddrOfPinnedArrayElement(m_slotList, 0);
+                m_slotList = new int[pulCount];
+                GCHandle hSlotList = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
+                IntPtr pSlotList = hSlotList.AddrOfPinnedObject();
 
                 rv = PKCS11Lib_v5.C_GetSlotList(FALSE, pSlotList, ref pulCount);
+                hSlotList.Free();
 
                 if (rv != CKR_OK)
                 {
@@ -655,7 +657,7 @@ namespace FensaTec
         public bool Logout()
         {
             PKCS11Lib_v5.C_CloseSession(m_hSession);
-            PKCS11Lib_v5.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
+            rv = PKCS11Lib_v5.C_CloseAllSessions((uint)m_slotList[m_currentSlotID]);
             if (rv != CKR_OK)
             {
                 return false;

@@ -220,7 +220,7 @@ namespace ElviZa
             string result = "";
             var javaScriptSerializer = new JavaScriptSerializer();
             UserInfo token = javaScriptSerializer.Deserialize<UserInfo>(this.tokenLogin);
-            cg.token = token.token;
+            cg.token = token?.token;
             var apiWeb = "CreateClientGenData";
             string sRequestJSON = new JavaScriptSerializer().Serialize(cg);
             string strResult = GetFromAPI.GetDataFromApiWeb(apiWeb, sRequestJSON);

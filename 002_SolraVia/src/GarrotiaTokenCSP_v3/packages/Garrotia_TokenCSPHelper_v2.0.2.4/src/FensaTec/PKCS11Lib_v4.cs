@@ -62,6 +62,7 @@ namespace FensaTec
             private byte day;
         }
 
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public struct CK_INFO
         {
             private CK_VERSION cryptokiVersion;
@@ -268,7 +269,7 @@ namespace FensaTec
             public string manufacturerID;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
             public string model;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
             public string serialNumber;
             public uint flags;
             public uint ulMaxSessionCount;
