@@ -68,10 +68,10 @@ namespace SolraVia.Tests
         }
 
         [Fact]
-        public void WitreHTML_WritesBothPagesWithTheirPlaceholdersReplaced()
+        public void WriteHTML_WritesBothPagesWithTheirPlaceholdersReplaced()
         {
             Directory.SetCurrentDirectory(dir);
-            var html = new WitreHTML();
+            var html = new WriteHTML();
 
             html.CreatePKCS10HTML("Garrotia CSP v2");
             html.CreatePKCS7HTML("MIIPKCS7CHAIN");

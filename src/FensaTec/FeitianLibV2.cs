@@ -439,8 +439,8 @@ namespace FensaTec
 
         public List<string> GetAllReader()
         {
-            UInt32 Count = 0;
-            UInt32 TokenCnt = 0;
+            UInt32 slotBuffer = 0;
+            UInt32 slotCount = 0;
 
 
             m_AllReader = new List<string>();
@@ -453,27 +453,27 @@ namespace FensaTec
             }
 
             rv = PKCS11Lib_v2.C_Initialize(IntPtr.Zero);
-            rv = PKCS11Lib_v2.C_GetSlotList(false, ref Count, ref TokenCnt);
-            if (TokenCnt == 0)
+            rv = PKCS11Lib_v2.C_GetSlotList(false, ref slotBuffer, ref slotCount);
+            if (slotCount == 0)
             {
                 return result;
             }
             // Get Slot ID Device
             try
             {
-                m_slotList = new int[TokenCnt];
+                m_slotList = new int[slotCount];
                 GCHandle hSlotID = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
-                IntPtr tmpSlotID = hSlotID.AddrOfPinnedObject();
+                IntPtr pSlotList = hSlotID.AddrOfPinnedObject();
 
-                rv = PKCS11Lib_v2.C_GetSlotList(false, tmpSlotID, ref TokenCnt);
+                rv = PKCS11Lib_v2.C_GetSlotList(false, pSlotList, ref slotCount);
                 hSlotID.Free();
                 if (rv != CKR_OK)
                 {
                     return result;
                 }
                 // Get Information About each Slot
-                IntPtr SlotInfoPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(160*4);
-                for (uint i = 0; i < TokenCnt; i++)
+                IntPtr SlotInfoPtr = Marshal.AllocHGlobal(160*4);
+                for (uint i = 0; i < slotCount; i++)
                 {
 
                     rv = PKCS11Lib_v2.C_GetSlotInfo((uint)m_slotList[i], SlotInfoPtr);
@@ -488,7 +488,7 @@ namespace FensaTec
                     if (rv == CKR_OK)
                     {
                         //if open session Ok => Read Information about Token Storage
-                        IntPtr TokenInfoPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(160*4);
+                        IntPtr TokenInfoPtr = Marshal.AllocHGlobal(160*4);
                         rv = PKCS11Lib_v2.C_GetTokenInfo((uint)m_slotList[i], TokenInfoPtr);
                         if (rv != CKR_OK)
                         {
@@ -499,11 +499,7 @@ namespace FensaTec
                         }
 
                         var tokenInfo = (PKCS11Lib_v2.CK_TOKEN_INFO)Marshal.PtrToStructure(TokenInfoPtr, typeof(PKCS11Lib_v2.CK_TOKEN_INFO));
-                        
-                        string SeriaNumbe = "";
-                        SeriaNumbe = tokenInfo.serialNumber;
-                        SeriaNumbe = SeriaNumbe.Trim();
-                        result.Add(SeriaNumbe);
+                        result.Add(tokenInfo.serialNumber.Trim());
                         }
                     PKCS11Lib_v2.C_CloseSession(hconnect);
                     PKCS11Lib_v2.C_CloseAllSessions((uint)m_slotList[i]);

@@ -454,29 +454,29 @@ namespace FensaTec
 
     public List<string> GetAllReader()
     {
+      uint slotBuffer = 0;
       uint pulCount = 0;
-      uint pulCount2 = 0;
-      uint ulSectorNum;
+      uint slotIndex;
 
       m_AllReader = new List<string>();
       List<string> ReaderArray = new List<string>();
 
-      if ((PKCSLibMod = LoadLibrary("Garrotia-CAv3.dll")) == 0)
+      if ((PKCSLibMod = LoadLibrary(PKCS11Lib_v3.pkcs11lib)) == 0)
         return ReaderArray;
 
       //Get slot count
       rv = PKCS11Lib_v3.C_Initialize(IntPtr.Zero);
-      rv = PKCS11Lib_v3.C_GetSlotList(FALSE, ref pulCount, ref pulCount2);
-      if (pulCount2 == 0)
+      rv = PKCS11Lib_v3.C_GetSlotList(FALSE, ref slotBuffer, ref pulCount);
+      if (pulCount == 0)
         return ReaderArray;
 
       try
       {
         //Get slot list
-        m_slotList = new int[pulCount2];
+        m_slotList = new int[pulCount];
         GCHandle hSlotList = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
         IntPtr pSlotList = hSlotList.AddrOfPinnedObject();
-        rv = PKCS11Lib_v3.C_GetSlotList(FALSE, pSlotList, ref pulCount2);
+        rv = PKCS11Lib_v3.C_GetSlotList(FALSE, pSlotList, ref pulCount);
         hSlotList.Free();
 
         if (rv != CKR_OK)
@@ -486,46 +486,39 @@ namespace FensaTec
 
         //Get slot information
         PKCS11Lib_v3.CK_SLOT_INFO slotInfo;
-        for (ulSectorNum = 0; ulSectorNum < pulCount2; ulSectorNum++)
+        for (slotIndex = 0; slotIndex < pulCount; slotIndex++)
         {
-          rv = PKCS11Lib_v3.C_GetSlotInfo((uint)m_slotList[ulSectorNum], pSlotInfo);
+          rv = PKCS11Lib_v3.C_GetSlotInfo((uint)m_slotList[slotIndex], pSlotInfo);
           slotInfo = (PKCS11Lib_v3.CK_SLOT_INFO)Marshal.PtrToStructure(pSlotInfo, typeof(PKCS11Lib_v3.CK_SLOT_INFO));
           string slotDescription = slotInfo.slotDescription;
-          m_AllReader.Add(slotDescription.TrimEnd(new char[0]));
+          m_AllReader.Add(slotDescription.TrimEnd());
 
           // Open session
           uint hSessionTemp = 0;
-          rv = PKCS11Lib_v3.C_OpenSession((uint)m_slotList[ulSectorNum], (uint)(CKF_SERIAL_SESSION | CKF_RW_SESSION), IntPtr.Zero, IntPtr.Zero, out hSessionTemp);
+          rv = PKCS11Lib_v3.C_OpenSession((uint)m_slotList[slotIndex], (uint)(CKF_SERIAL_SESSION | CKF_RW_SESSION), IntPtr.Zero, IntPtr.Zero, out hSessionTemp);
           if (rv == CKR_OK)
           {
             //Get token information
             IntPtr pTokenInfo = Marshal.AllocHGlobal(640);
 
-            rv = (int)PKCS11Lib_v3.C_GetTokenInfo((uint)m_slotList[ulSectorNum], pTokenInfo);
+            rv = PKCS11Lib_v3.C_GetTokenInfo((uint)m_slotList[slotIndex], pTokenInfo);
             if (rv != CKR_OK)
             {
               PKCS11Lib_v3.C_CloseSession(hSessionTemp);
-              PKCS11Lib_v3.C_CloseAllSessions((uint)m_slotList[ulSectorNum]);
+              PKCS11Lib_v3.C_CloseAllSessions((uint)m_slotList[slotIndex]);
               Marshal.FreeHGlobal(pTokenInfo);
               continue;
             }
 
-            PKCS11Lib_v3.CK_TOKEN_INFO tokenInfo;
-            tokenInfo = (PKCS11Lib_v3.CK_TOKEN_INFO)Marshal.PtrToStructure(pTokenInfo, typeof(PKCS11Lib_v3.CK_TOKEN_INFO));
+            PKCS11Lib_v3.CK_TOKEN_INFO tokenInfo = (PKCS11Lib_v3.CK_TOKEN_INFO)Marshal.PtrToStructure(pTokenInfo, typeof(PKCS11Lib_v3.CK_TOKEN_INFO));
             Marshal.FreeHGlobal(pTokenInfo);
 
-            string csnString = "";
-
             //Get Token Serial Number
-            csnString = tokenInfo.serialNumber;
-
-            csnString = csnString.Trim();
-
-            ReaderArray.Add(csnString);
+            ReaderArray.Add(tokenInfo.serialNumber.Trim());
           }
 
           PKCS11Lib_v3.C_CloseSession(hSessionTemp);
-          PKCS11Lib_v3.C_CloseAllSessions((uint)m_slotList[ulSectorNum]);
+          PKCS11Lib_v3.C_CloseAllSessions((uint)m_slotList[slotIndex]);
         }
 
         Marshal.FreeHGlobal(pSlotInfo);

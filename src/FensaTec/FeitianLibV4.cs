@@ -630,9 +630,9 @@ namespace FensaTec
 
         #endregion
         #region "Var Global"
-        public System.Collections.Generic.List<System.String> m_AllReader;
+        public List<string> m_AllReader;
         public uint m_hSession = 0;
-        private System.Int64 rv;
+        private long rv;
         int PKCSLibMod;
         public int m_currentSlotID;
         public int[] m_slotList;
@@ -647,17 +647,17 @@ namespace FensaTec
         public List<string> GetAllReader()
         {
             UInt32 pulCount = 0;
-            UInt32 slotCount = 0;
+            UInt32 slotBuffer = 0;
             m_AllReader = new List<String>();
             List<string> lstListSerialReader = new List<string>();
-            if ((PKCSLibMod = LoadLibrary("Garrotia-CAv4.dll")) == 0)
+            if ((PKCSLibMod = LoadLibrary(PKCS11Lib_v4.pkcs11lib)) == 0)
             {
                 return lstListSerialReader;
             }
 
             rv = PKCS11Lib_v4.C_Initialize(IntPtr.Zero);
             
-            rv = PKCS11Lib_v4.C_GetSlotList(false, ref slotCount, ref pulCount);            
+            rv = PKCS11Lib_v4.C_GetSlotList(false, ref slotBuffer, ref pulCount);            
             if (pulCount == 0)
             {
                 return lstListSerialReader;
@@ -673,39 +673,36 @@ namespace FensaTec
                 {
                     return lstListSerialReader;
                 } 
-                IntPtr SlotInfo = System.Runtime.InteropServices.Marshal.AllocHGlobal(640);
+                IntPtr SlotInfo = Marshal.AllocHGlobal(640);
                 for (uint i = 0; i < pulCount; i++)
                 {
                     rv = PKCS11Lib_v4.C_GetSlotInfo((uint)m_slotList[i], SlotInfo);
 
-                    string strSlot = ((PKCS11Lib_v4.CK_SLOT_INFO)System.Runtime.InteropServices.Marshal.PtrToStructure(SlotInfo, typeof(PKCS11Lib_v4.CK_SLOT_INFO))).slotDescription ;
+                    string strSlot = ((PKCS11Lib_v4.CK_SLOT_INFO)Marshal.PtrToStructure(SlotInfo, typeof(PKCS11Lib_v4.CK_SLOT_INFO))).slotDescription ;
                     m_AllReader.Add(strSlot.TrimEnd());
                     
-                    uint hh = 0;
-                    rv = PKCS11Lib_v4.C_OpenSession((uint)m_slotList[i], PKCS11Lib_v4.CKF_SERIAL_SESSION | PKCS11Lib_v4.CKF_RW_SESSION, System.IntPtr.Zero, System.IntPtr.Zero,out hh);                 
+                    uint hSession = 0;
+                    rv = PKCS11Lib_v4.C_OpenSession((uint)m_slotList[i], PKCS11Lib_v4.CKF_SERIAL_SESSION | PKCS11Lib_v4.CKF_RW_SESSION, IntPtr.Zero, IntPtr.Zero,out hSession);                 
                     if (rv == PKCS11Lib_v4.CKR_OK)
                     {                  
                         //Get information about the token
-                        IntPtr tokenInfo = System.Runtime.InteropServices.Marshal.AllocHGlobal(640);
-                        rv = (int)PKCS11Lib_v4.C_GetTokenInfo((uint)m_slotList[i], tokenInfo);
+                        IntPtr pTokenInfo = Marshal.AllocHGlobal(640);
+                        rv = PKCS11Lib_v4.C_GetTokenInfo((uint)m_slotList[i], pTokenInfo);
                         if (rv != PKCS11Lib_v4.CKR_OK)
                         {                                 
-                            PKCS11Lib_v4.C_CloseSession(hh);
+                            PKCS11Lib_v4.C_CloseSession(hSession);
                             PKCS11Lib_v4.C_CloseAllSessions((uint)m_slotList[i]);
                             // Free tokenData
-                            Marshal.FreeHGlobal(tokenInfo); 
+                            Marshal.FreeHGlobal(pTokenInfo); 
                             continue;
                         }
-                        PKCS11Lib_v4.CK_TOKEN_INFO u = (PKCS11Lib_v4.CK_TOKEN_INFO)System.Runtime.InteropServices.Marshal.PtrToStructure(tokenInfo,typeof(PKCS11Lib_v4.CK_TOKEN_INFO));
-                        string s1 = "";
-                        s1 = u.serialNumber;
-                        s1 = s1.Trim();
-                        lstListSerialReader.Add(s1);
+                        PKCS11Lib_v4.CK_TOKEN_INFO tokenInfo = (PKCS11Lib_v4.CK_TOKEN_INFO)Marshal.PtrToStructure(pTokenInfo,typeof(PKCS11Lib_v4.CK_TOKEN_INFO));
+                        lstListSerialReader.Add(tokenInfo.serialNumber.Trim());
                     }
-                    PKCS11Lib_v4.C_CloseSession(hh);
+                    PKCS11Lib_v4.C_CloseSession(hSession);
                     PKCS11Lib_v4.C_CloseAllSessions((uint)m_slotList[i]);
                 }
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(SlotInfo);
+                Marshal.FreeHGlobal(SlotInfo);
                 
 
                 if (rv != PKCS11Lib_v4.CKR_OK)
@@ -741,7 +738,7 @@ namespace FensaTec
         }
         #endregion
         #region "funciton RetError"
-        public string RetError(System.Int64 rv)
+        public string RetError(long rv)
         {
             switch (rv)
             {

@@ -568,7 +568,7 @@ namespace FensaTec
         */
         public List<string> GetAllReader()
         {
-            UInt32 pusCount = 0;
+            UInt32 slotBuffer = 0;
             UInt32 pulCount = 0;
             m_AllReader = new List<string>();
             List<string> ReturnReaderValue = new List<string>();
@@ -578,7 +578,7 @@ namespace FensaTec
                 return ReturnReaderValue;
             }
             rv = PKCS11Lib_v5.C_Initialize(IntPtr.Zero);
-            rv = PKCS11Lib_v5.C_GetSlotList(FALSE, ref pusCount, ref pulCount);
+            rv = PKCS11Lib_v5.C_GetSlotList(FALSE, ref slotBuffer, ref pulCount);
 
             if (pulCount == 0)
             {
@@ -605,13 +605,13 @@ namespace FensaTec
                     rv = PKCS11Lib_v5.C_GetSlotInfo((UInt32)m_slotList[i], PSlotInfo);
                     String slotName = ((PKCS11Lib_v5.CK_SLOT_INFO)Marshal.PtrToStructure(PSlotInfo, typeof(PKCS11Lib_v5.CK_SLOT_INFO))).slotDescription;
                     m_AllReader.Add(slotName.TrimEnd());
-                    uint hSession = new uint();
+                    uint hSession = 0;
                     rv = PKCS11Lib_v5.C_OpenSession((UInt32)m_slotList[i], (uint)(CKF_SERIAL_SESSION | CKF_RW_SESSION), IntPtr.Zero, IntPtr.Zero, out hSession);
 
                     if (rv == CKR_OK)
                     {
                         IntPtr PTokenInfo = Marshal.AllocHGlobal(640);
-                        rv = (long)PKCS11Lib_v5.C_GetTokenInfo((UInt32)m_slotList[i], PTokenInfo);
+                        rv = PKCS11Lib_v5.C_GetTokenInfo((UInt32)m_slotList[i], PTokenInfo);
 
                         if (rv != CKR_OK)
                         {
@@ -622,10 +622,7 @@ namespace FensaTec
                         }
 
                         PKCS11Lib_v5.CK_TOKEN_INFO Token_Info = (PKCS11Lib_v5.CK_TOKEN_INFO)Marshal.PtrToStructure(PTokenInfo, typeof(PKCS11Lib_v5.CK_TOKEN_INFO));
-                        String serialNumber = "";
-                        serialNumber = Token_Info.serialNumber;
-                        serialNumber = serialNumber.Trim();
-                        ReturnReaderValue.Add(serialNumber);
+                        ReturnReaderValue.Add(Token_Info.serialNumber.Trim());
                     }
                     PKCS11Lib_v5.C_CloseSession(hSession);
                     PKCS11Lib_v5.C_CloseAllSessions((UInt32)m_slotList[i]);

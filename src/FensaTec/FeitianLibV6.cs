@@ -9,7 +9,7 @@ namespace FensaTec
 {
     public class FeitianLibV6
     {
-        public UInt32 m_hSession = new UInt32();
+        public UInt32 m_hSession = 0;
         public List<string> m_AllReader = null;
         public Int32 m_currentSlotID;
         public PKCS11Lib_v6.CK_TOKEN_INFO TokenInfo;
@@ -567,24 +567,24 @@ namespace FensaTec
             uint iSlotBuffer = 0;
             uint iReaderCount = 0;
             m_AllReader = new List<string>();
-            List<string> m_szTokenSNList = new List<string>();
+            List<string> tokenSNList = new List<string>();
 
             //Load library
             PKCSLibMod = LoadLibrary(PKCS11Lib_v6.pkcs11lib);
             if (PKCSLibMod == 0)
             {
-                return m_szTokenSNList;
+                return tokenSNList;
             }
 
             //Initialize the PKCS11 library
-            rv = PKCS11Lib_v6.C_Initialize(System.IntPtr.Zero);
+            rv = PKCS11Lib_v6.C_Initialize(IntPtr.Zero);
 
             //获取slot数量
             rv = PKCS11Lib_v6.C_GetSlotList(FALSE, ref iSlotBuffer, ref iReaderCount);
             //Get slot count failed
             if (iReaderCount == 0)  
             {
-                return m_szTokenSNList;
+                return tokenSNList;
 
             }
             try
@@ -594,82 +594,75 @@ namespace FensaTec
 
                 //Get slot list
                 GCHandle hSlotList = GCHandle.Alloc(m_slotList, GCHandleType.Pinned);
-                IntPtr handle = hSlotList.AddrOfPinnedObject();
+                IntPtr pSlotList = hSlotList.AddrOfPinnedObject();
 
 
-                rv = PKCS11Lib_v6.C_GetSlotList(FALSE, handle, ref iReaderCount);
+                rv = PKCS11Lib_v6.C_GetSlotList(FALSE, pSlotList, ref iReaderCount);
                 hSlotList.Free();
                 if (rv != PKCS11Lib_v6.CKR_OK)
                 {
-                    return m_szTokenSNList;
+                    return tokenSNList;
 
                 }
                 else
                 {
-                    IntPtr pbTokenLabel = System.Runtime.InteropServices.Marshal.AllocHGlobal(640);
+                    IntPtr pSlotInfo = Marshal.AllocHGlobal(640);
                     for (uint j = 0; j < iReaderCount; j++)
                     {
-                        rv = PKCS11Lib_v6.C_GetSlotInfo((uint)m_slotList[j], pbTokenLabel);
+                        rv = PKCS11Lib_v6.C_GetSlotInfo((uint)m_slotList[j], pSlotInfo);
 
 
-                        PKCS11Lib_v6.CK_SLOT_INFO t;
-                        t = (PKCS11Lib_v6.CK_SLOT_INFO) Marshal.PtrToStructure(pbTokenLabel, typeof (PKCS11Lib_v6.CK_SLOT_INFO));
+                        PKCS11Lib_v6.CK_SLOT_INFO slotInfo = (PKCS11Lib_v6.CK_SLOT_INFO) Marshal.PtrToStructure(pSlotInfo, typeof (PKCS11Lib_v6.CK_SLOT_INFO));
 
-                        string szReaderNames = t.slotDescription;
+                        string szReaderNames = slotInfo.slotDescription;
                         m_AllReader.Add(szReaderNames.TrimEnd());
 
-                        uint m_hSession = 0;
-                        rv = PKCS11Lib_v6.C_OpenSession((uint)m_slotList[j], PKCS11Lib_v6.CKF_RW_SESSION | PKCS11Lib_v6.CKF_SERIAL_SESSION, System.IntPtr.Zero, System.IntPtr.Zero, out m_hSession);
+                        uint hSession = 0;
+                        rv = PKCS11Lib_v6.C_OpenSession((uint)m_slotList[j], PKCS11Lib_v6.CKF_RW_SESSION | PKCS11Lib_v6.CKF_SERIAL_SESSION, IntPtr.Zero, IntPtr.Zero, out hSession);
                         if (rv == PKCS11Lib_v6.CKR_OK)
                         {
                             
-                            IntPtr handle2 = System.Runtime.InteropServices.Marshal.AllocHGlobal(640);
-                            rv = (int)PKCS11Lib_v6.C_GetTokenInfo((uint)m_slotList[j], handle2);
+                            IntPtr pTokenInfo = Marshal.AllocHGlobal(640);
+                            rv = PKCS11Lib_v6.C_GetTokenInfo((uint)m_slotList[j], pTokenInfo);
                             if (rv != PKCS11Lib_v6.CKR_OK)
                             {
-                                PKCS11Lib_v6.C_CloseSession(m_hSession);
+                                PKCS11Lib_v6.C_CloseSession(hSession);
                                 PKCS11Lib_v6.C_CloseAllSessions((uint)m_slotList[j]);
-                                System.Runtime.InteropServices.Marshal.FreeHGlobal(handle2);
+                                Marshal.FreeHGlobal(pTokenInfo);
                                 continue;
                             }
                             
-                            PKCS11Lib_v6.CK_TOKEN_INFO TokenInfo;
-                            TokenInfo = (PKCS11Lib_v6.CK_TOKEN_INFO)Marshal.PtrToStructure(handle2, typeof(PKCS11Lib_v6.CK_TOKEN_INFO));
-
-                            string szTokenSN = "";
-                            szTokenSN = TokenInfo.serialNumber;
-                            
-                            szTokenSN=szTokenSN.Trim();
-                            m_szTokenSNList.Add(szTokenSN);
+                            PKCS11Lib_v6.CK_TOKEN_INFO tokenInfo = (PKCS11Lib_v6.CK_TOKEN_INFO)Marshal.PtrToStructure(pTokenInfo, typeof(PKCS11Lib_v6.CK_TOKEN_INFO));
+                            tokenSNList.Add(tokenInfo.serialNumber.Trim());
 
 
                         }
 
-                        PKCS11Lib_v6.C_CloseSession(m_hSession);
+                        PKCS11Lib_v6.C_CloseSession(hSession);
                         PKCS11Lib_v6.C_CloseAllSessions((uint)m_slotList[j]);
 
                     }
 
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(pbTokenLabel);
+                    Marshal.FreeHGlobal(pSlotInfo);
                     if (rv != PKCS11Lib_v6.CKR_OK)
                     {
-                        return m_szTokenSNList;
+                        return tokenSNList;
                     }
                 }
             }
             catch (System.OutOfMemoryException)
             {
-                return m_szTokenSNList;
+                return tokenSNList;
             }
             catch (System.InvalidOperationException)
             {
-                return m_szTokenSNList;
+                return tokenSNList;
             }
             catch
             {
-                return m_szTokenSNList;
+                return tokenSNList;
             }
-            return m_szTokenSNList;
+            return tokenSNList;
         }
 
         

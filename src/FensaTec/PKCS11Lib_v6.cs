@@ -13,55 +13,55 @@ namespace FensaTec
         public const uint CKF_RW_SESSION = 2;
         public const uint CKF_SERIAL_SESSION = 4;
         //--------v6------
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_Initialize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_Initialize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_Initialize(IntPtr pInitArgs);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_Initialize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_Initialize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         unsafe public static extern uint C_Initialize(void* pInitArgs);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_Finalize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_Finalize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_Finalize(IntPtr pReserved);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_Finalize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_Finalize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_Finalize(uint pReserved);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_Finalize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_Finalize", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         unsafe public static extern uint C_Finalize(void* pReserved);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetInfo", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetInfo", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_GetInfo(IntPtr pInfo);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_GetSlotList(bool tokenPresent, ref uint pSlotList, ref uint pulCount);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         unsafe public static extern uint C_GetSlotList(bool tokenPresent, uint* pSlotList, ref uint pulCount);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         unsafe public static extern uint C_GetSlotList(bool tokenPresent, uint* pSlotList, uint* pulCount);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         unsafe public static extern uint C_GetSlotList(bool tokenPresent, ref uint pSlotList, uint* pulCount);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetSlotList", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_GetSlotList(bool tokenPresent, IntPtr pSlotList, ref uint pulCount);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetSlotInfo", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetSlotInfo", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_GetSlotInfo(uint slotID, IntPtr pInfo);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_GetTokenInfo", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_GetTokenInfo", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_GetTokenInfo(uint slotID, IntPtr pInfo);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_OpenSession", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_OpenSession", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_OpenSession(uint slotID, uint flags, IntPtr pApplication, IntPtr Notify, out uint phSession);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_OpenSession", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_OpenSession", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         unsafe public static extern uint C_OpenSession(uint slotID, uint flags, void* pApplication, IntPtr Notify, out uint phSession);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_CloseSession", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_CloseSession", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_CloseSession(uint hSession);
 
-        [DllImport("Vina-CAv6.dll", EntryPoint = "C_CloseAllSessions", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(pkcs11lib, EntryPoint = "C_CloseAllSessions", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint C_CloseAllSessions(uint slotID);
 
         //---------------------------------------------------
