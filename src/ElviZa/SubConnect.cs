@@ -217,7 +217,6 @@ namespace ElviZa
             {
                 return "";
             }
-            string result = "";
             var javaScriptSerializer = new JavaScriptSerializer();
             UserInfo token = javaScriptSerializer.Deserialize<UserInfo>(this.tokenLogin);
             cg.token = token?.token;
@@ -232,8 +231,7 @@ namespace ElviZa
             {
                 throw new TimeoutException("Phiên làm việc đã hết hạn");
             }
-            result = strResult;
-            return result;
+            return strResult;
         }
         public string GetErrorCertEnrollmentClient(string pUniqueid, string pRequetId, string pOTP)
         {
@@ -372,7 +370,6 @@ namespace ElviZa
             {
                 return "";
             }
-            string result = "";
             var apiWeb = "CheckTokenInputByRequestID";
             JavaScriptSerializer oSerializer = new JavaScriptSerializer();
             string sRequestJSON = oSerializer.Serialize(new
@@ -390,8 +387,7 @@ namespace ElviZa
             {
                 throw new TimeoutException("OTP đã bị thay đổi!");
             }
-            result = strResult;
-            return result;
+            return strResult;
         }
         public string InsertAttachDocument(Class.AttachDocument att)
         {
@@ -474,7 +470,6 @@ namespace ElviZa
             }
             if (strResult == "")
             {
-                strResult = "";
                 new KeyNotFoundException("Không tìm thấy yêu cầu!");
             }
             return strResult;
@@ -494,12 +489,10 @@ namespace ElviZa
             }
             if (strResult == "0")
             {
-                strResult = "";
                 throw new TimeoutException("Phiên làm việc đã hết hạn");
             }
             if (strResult == "")
             {
-                strResult = "";
                 new KeyNotFoundException("Không tìm thấy yêu cầu!");
             }
             return strResult;
@@ -541,12 +534,10 @@ namespace ElviZa
             }
             if (strResult == "0")
             {
-                strResult = "";
                 throw new TimeoutException("Phiên làm việc đã hết hạn");
             }
             if (strResult == "")
             {
-                strResult = "";
                 new KeyNotFoundException("Không tìm thấy yêu cầu!");
             }
             return strResult;

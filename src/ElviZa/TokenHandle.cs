@@ -60,9 +60,8 @@ namespace ElviZa
             string result = "";
             try
             {
-                string strCertlChain = PKCS7;
                 enroll.Initialize(CERTENROLLLib.X509CertificateEnrollmentContext.ContextUser);
-                enroll.InstallResponse(CERTENROLLLib.InstallResponseRestrictionFlags.AllowNone, strCertlChain, CERTENROLLLib.EncodingType.XCN_CRYPT_STRING_BASE64_ANY, "");
+                enroll.InstallResponse(CERTENROLLLib.InstallResponseRestrictionFlags.AllowNone, PKCS7, CERTENROLLLib.EncodingType.XCN_CRYPT_STRING_BASE64_ANY, "");
                 result = "1";
             }
             catch (Exception e)

@@ -39,38 +39,14 @@ namespace SolraVia
 
                     for (int i = 0; i < Subjects.Count; i++)
                     {
-                        switch (Subjects[i].Contains("CN="))
-                        {
-                            case true:
-                                this.subject = Subjects[i].Replace("CN=", "");
-                                break;
-                            default:
-                                break;
-                        }
-                        switch (Subjects[i].Contains("C="))
-                        {
-                            case true:
-                                this.country = Subjects[i].Replace("C=", "");
-                                break;
-                            default:
-                                break;
-                        }
-                        switch (Subjects[i].Contains("S="))
-                        {
-                            case true:
-                                this.province = Subjects[i].Replace("S=", "");
-                                break;
-                            default:
-                                break;
-                        }
-                        switch (Subjects[i].Contains("OID.0.9.2342.19200300.100.1.1="))
-                        {
-                            case true:
-                                this.uid = Subjects[i].Replace("OID.0.9.2342.19200300.100.1.1=", "");
-                                break;
-                            default:
-                                break;
-                        }
+                        if (Subjects[i].Contains("CN="))
+                            this.subject = Subjects[i].Replace("CN=", "");
+                        if (Subjects[i].Contains("C="))
+                            this.country = Subjects[i].Replace("C=", "");
+                        if (Subjects[i].Contains("S="))
+                            this.province = Subjects[i].Replace("S=", "");
+                        if (Subjects[i].Contains("OID.0.9.2342.19200300.100.1.1="))
+                            this.uid = Subjects[i].Replace("OID.0.9.2342.19200300.100.1.1=", "");
                     }
                     this.start = certificate.NotBefore.ToString();
                     this.end = certificate.NotAfter.ToString();

@@ -118,7 +118,7 @@ namespace ElviZa.Class
                 string op_result = "";
                 try
                 {
-                    RegistryKey regkey = Registry.CurrentUser.OpenSubKey("Software\\\\Microsoft\\\\Windows\\\\CurrentVersion\\\\Internet Settings\\\\Zones\\\\" + zone, true);
+                    RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Zones\" + zone, true);
                     if (regkey.GetValue(setting.ToString(), zone).ToString() != value.ToString())
                         regkey.SetValue(setting.ToString(), value, RegistryValueKind.DWord);
                     regkey.Close();

@@ -11,7 +11,6 @@ namespace ElviZa.Class
                them out to the console */
             foreach (var timeZoneInfo in TimeZoneInfo.GetSystemTimeZones())
                 Console.WriteLine(timeZoneInfo.Id);
-            result = DateTime.Now;
             string szTimeZone = TimeZoneInfo.Local.Id;
             TimeSpan ts = TimeZoneInfo.FindSystemTimeZoneById("SE Asia Standard Time").BaseUtcOffset;
             if (szTimeZone != "SE Asia Standard Time")

@@ -2,7 +2,6 @@ namespace ElviZa.Class
 {
     using System;
     using System.Linq;
-    using System;
     using System.Web.Script.Serialization;
     using System.Security;
 
@@ -49,10 +48,10 @@ namespace ElviZa.Class
         /// </summary>
         public static void CustomizeIEActiveX()
         {
-            IEOptions.Security.SetCustomLevelSetting(2, 1001, 0);
-            IEOptions.Security.SetCustomLevelSetting(2, 1201, 0);
+            IEOptions.Security.SetCustomLevelSetting((int)IEOptions.Security.Zones.Trusted_sites_Zone, (int)IEOptions.Security.CustomLevelSettings.ActiveX_plugins_Download_signed_ActiveX_controls, (int)IEOptions.Security.Values.Enable);
+            IEOptions.Security.SetCustomLevelSetting((int)IEOptions.Security.Zones.Trusted_sites_Zone, (int)IEOptions.Security.CustomLevelSettings.ActiveX_plugins_Initialize_and_script_ActiveX_controls, (int)IEOptions.Security.Values.Enable);
             // Allow running the ActiveX object
-            IEOptions.Security.SetCustomLevelSetting(2, 1200, 0);
+            IEOptions.Security.SetCustomLevelSetting((int)IEOptions.Security.Zones.Trusted_sites_Zone, (int)IEOptions.Security.CustomLevelSettings.ActiveX_plugins_Run_ActiveX_controls_and_plug_ins, (int)IEOptions.Security.Values.Enable);
         }
 
         public Util()
