@@ -33,8 +33,8 @@ static class Example
                 Console.WriteLine("CustomProperty: " + o.CustomProperty);
                 o.SayHello(a[1]);
                 break;
-            case "pkcs10-html": new WriteHTML().CreatePKCS10HTML(a[1]); Console.WriteLine(File.ReadAllText("PKCS10.html")); break;
-            case "pkcs7-html": new WriteHTML().CreatePKCS7HTML(File.ReadAllText(a[1])); Console.WriteLine(File.ReadAllText("PKCS7.html")); break;
+            case "pkcs10-html": new WitreHTML().CreatePKCS10HTML(a[1]); Console.WriteLine(File.ReadAllText("PKCS10.html")); break;
+            case "pkcs7-html": new WitreHTML().CreatePKCS7HTML(File.ReadAllText(a[1])); Console.WriteLine(File.ReadAllText("PKCS7.html")); break;
             case "trusted-site": Console.WriteLine(IEOptions.Security.AddTrustedSites(a[1], int.Parse(a[2]))); break;
             case "custom-level": Console.WriteLine(IEOptions.Security.SetCustomLevelSetting(int.Parse(a[1]), int.Parse(a[2]), int.Parse(a[3]))); break;
             case "customize-ie": Util.CustomizeIEActiveX(); Console.WriteLine("CustomizeIEActiveX: done"); break;

@@ -68,10 +68,10 @@ namespace SolraVia.Tests
         }
 
         [Fact]
-        public void WriteHTML_WritesBothPagesWithTheirPlaceholdersReplaced()
+        public void WitreHTML_WritesBothPagesWithTheirPlaceholdersReplaced()
         {
             Directory.SetCurrentDirectory(dir);
-            var html = new WriteHTML();
+            var html = new WitreHTML();
 
             html.CreatePKCS10HTML("Garrotia CSP v2");
             html.CreatePKCS7HTML("MIIPKCS7CHAIN");

@@ -3,7 +3,7 @@ namespace ElviZa.Class
     using System;
     using System.IO;
 
-    public class WriteHTML
+    public class WitreHTML
     {
 
         public void CreatePKCS10HTML(string providerName)
