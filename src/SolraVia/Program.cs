@@ -31,6 +31,7 @@ namespace SolraVia
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new frmBegin());
+                GC.KeepAlive(mutex);
             }
             catch (Exception)
             {
