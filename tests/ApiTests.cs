@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security;
@@ -38,7 +39,7 @@ namespace SolraVia.Tests
             using (StandIn())
             {
                 Assert.Contains("\"isrevoke\":\"1\"", sub.CheckCertRevokerAppClient("5401cafe0000beef"));
-                Assert.Equal("", sub.CheckCertRevokerAppClient("00"));
+                Assert.Throws<KeyNotFoundException>(() => sub.CheckCertRevokerAppClient("00"));
             }
         }
 
@@ -50,7 +51,7 @@ namespace SolraVia.Tests
                 string info = sub.GetInfomationCertByOTP("0101234567", "123456");
                 Assert.Contains("\"serialnumber\":\"540101AB12CD34EF\"", info);
                 Assert.Contains("\"company_name\":\"CÔNG TY TNHH ABC\"", info);
-                Assert.Equal("", sub.GetInfomationCertByOTP("0101234567", "000000"));
+                Assert.Throws<KeyNotFoundException>(() => sub.GetInfomationCertByOTP("0101234567", "000000"));
             }
         }
 
@@ -60,7 +61,7 @@ namespace SolraVia.Tests
             using (StandIn())
             {
                 Assert.StartsWith("-----BEGIN CERTIFICATE-----", sub.RenderCertification("540101ab12cd34ef", "0101234567", "ketoan@abc.example"));
-                Assert.Equal("", sub.RenderCertification("540101ab12cd34ef", "0101234567", "other@abc.example"));
+                Assert.Throws<KeyNotFoundException>(() => sub.RenderCertification("540101ab12cd34ef", "0101234567", "other@abc.example"));
             }
         }
 

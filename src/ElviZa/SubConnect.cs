@@ -470,7 +470,7 @@ namespace ElviZa
             }
             if (strResult == "")
             {
-                new KeyNotFoundException("Không tìm thấy yêu cầu!");
+                throw new KeyNotFoundException("Không tìm thấy yêu cầu!");
             }
             return strResult;
         }
@@ -493,7 +493,7 @@ namespace ElviZa
             }
             if (strResult == "")
             {
-                new KeyNotFoundException("Không tìm thấy yêu cầu!");
+                throw new KeyNotFoundException("Không tìm thấy yêu cầu!");
             }
             return strResult;
         }
@@ -538,7 +538,7 @@ namespace ElviZa
             }
             if (strResult == "")
             {
-                new KeyNotFoundException("Không tìm thấy yêu cầu!");
+                throw new KeyNotFoundException("Không tìm thấy yêu cầu!");
             }
             return strResult;
         }

@@ -21,7 +21,7 @@ namespace ElviZa.Class
         [ComVisible(true)]
         public void SayHello(string who)
         {
-            OnUpdateString(who);
+            OnUpdateString?.Invoke(who);
         }
 
     }

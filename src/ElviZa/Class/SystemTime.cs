@@ -40,7 +40,7 @@ namespace ElviZa.Class
         {
 
             ProcessStartInfo startInfo = new ProcessStartInfo() { FileName = "tzutil.exe", Arguments = "/s \"" + (timeZoneId ?? "").Replace("\"", "") + "\"", UseShellExecute = false, CreateNoWindow = true };
-            Process proc = Process.Start(startInfo);
+            using Process proc = Process.Start(startInfo);
             if (proc != null)
             {
                 proc.WaitForExit();
