@@ -499,6 +499,7 @@ namespace FensaTec
                         }
 
                         var tokenInfo = (PKCS11Lib_v2.CK_TOKEN_INFO)Marshal.PtrToStructure(TokenInfoPtr, typeof(PKCS11Lib_v2.CK_TOKEN_INFO));
+                        Marshal.FreeHGlobal(TokenInfoPtr);
                         result.Add(tokenInfo.serialNumber.Trim());
                         }
                     PKCS11Lib_v2.C_CloseSession(hconnect);
@@ -650,7 +651,7 @@ namespace FensaTec
         private byte[] ReadByteArrayFromFile(string filename)
         {
             //Read Byte Array of File
-            FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            using FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
             BinaryReader binReader = new BinaryReader(fileStream);
             long inputField = new FileInfo(filename).Length;
             byte[] rawData = binReader.ReadBytes((int)inputField);

@@ -836,7 +836,7 @@ namespace FensaTec
 
     private byte[] ReadByteArrayFromFile(string filename)
     {
-      FileStream sourceFile = new FileStream(filename, FileMode.Open, FileAccess.Read);
+      using FileStream sourceFile = new FileStream(filename, FileMode.Open, FileAccess.Read);
       BinaryReader sourceReader = new BinaryReader(sourceFile);
       long fileLength = (new FileInfo(filename)).Length;
       byte[] returnVal = sourceReader.ReadBytes((int)fileLength);

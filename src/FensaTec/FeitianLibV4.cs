@@ -697,6 +697,7 @@ namespace FensaTec
                             continue;
                         }
                         PKCS11Lib_v4.CK_TOKEN_INFO tokenInfo = (PKCS11Lib_v4.CK_TOKEN_INFO)Marshal.PtrToStructure(pTokenInfo,typeof(PKCS11Lib_v4.CK_TOKEN_INFO));
+                        Marshal.FreeHGlobal(pTokenInfo);
                         lstListSerialReader.Add(tokenInfo.serialNumber.Trim());
                     }
                     PKCS11Lib_v4.C_CloseSession(hSession);
@@ -1013,7 +1014,7 @@ namespace FensaTec
         byte[] ReadByteArrayFromFile(string filename)
         {
             //Open the stream and read it back.
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             long numBytes = new FileInfo(filename).Length;
             Byte[] buff = br.ReadBytes((int)numBytes);

@@ -622,6 +622,7 @@ namespace FensaTec
                         }
 
                         PKCS11Lib_v5.CK_TOKEN_INFO Token_Info = (PKCS11Lib_v5.CK_TOKEN_INFO)Marshal.PtrToStructure(PTokenInfo, typeof(PKCS11Lib_v5.CK_TOKEN_INFO));
+                        Marshal.FreeHGlobal(PTokenInfo);
                         ReturnReaderValue.Add(Token_Info.serialNumber.Trim());
                     }
                     PKCS11Lib_v5.C_CloseSession(hSession);
@@ -862,7 +863,7 @@ namespace FensaTec
         }
         private byte[] ReadByteArrayFromFile(string filename)
         {
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            using FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
             BinaryReader r = new BinaryReader(fs);
             long fileLength = ((new FileInfo(filename)).Length);
             byte[] bytes = r.ReadBytes((int)fileLength);

@@ -633,6 +633,7 @@ namespace FensaTec
                             }
                             
                             PKCS11Lib_v6.CK_TOKEN_INFO tokenInfo = (PKCS11Lib_v6.CK_TOKEN_INFO)Marshal.PtrToStructure(pTokenInfo, typeof(PKCS11Lib_v6.CK_TOKEN_INFO));
+                            Marshal.FreeHGlobal(pTokenInfo);
                             tokenSNList.Add(tokenInfo.serialNumber.Trim());
 
 
@@ -983,7 +984,7 @@ namespace FensaTec
         /// <returns></returns>
         private byte[] ReadByteArrayFromFile(string filename)
         {
-            FileStream fs =new FileStream(filename, FileMode.Open, FileAccess.Read);
+            using FileStream fs =new FileStream(filename, FileMode.Open, FileAccess.Read);
             BinaryReader r = new BinaryReader(fs);
             long numBytes = new FileInfo(filename).Length;
             byte[] buff = r.ReadBytes((int)numBytes);

@@ -83,11 +83,11 @@ namespace FensaTec
         public struct CK_DATE
         {
             [MarshalAs(UnmanagedType.ByValArray,SizeConst = 4)]
-            byte year;
+            byte[] year;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
-            byte month;
+            byte[] month;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
-            byte day;
+            byte[] day;
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -55,11 +55,11 @@ namespace FensaTec
         public struct CK_DATE
         {
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-            private byte year;
+            private byte[] year;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
-            private byte month;
+            private byte[] month;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
-            private byte day;
+            private byte[] day;
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
